@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Content;
 
 using System.Collections.Generic;
-using Telvetro.ScreenManagement;
 
 using Telvetro.Engine;
 

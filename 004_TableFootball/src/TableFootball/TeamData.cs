@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Telvetro.ScreenManagement;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using XnaColor = Microsoft.Xna.Framework.Graphics.Color;
+using XnaColor = Microsoft.Xna.Framework.Color;
 
 namespace Telvetro.TableFootball
 {

@@ -1,0 +1,6 @@
+namespace Telvetro.Engine.GUI
+{
+    public interface IWindow
+    {
+    }
+}

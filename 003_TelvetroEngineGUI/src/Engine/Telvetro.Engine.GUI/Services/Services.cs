@@ -1,0 +1,10 @@
+namespace Telvetro.Engine.Services
+{
+    public class Services
+    {
+        /// <summary>
+        /// content folder of the fonts
+        /// </summary>
+        public static string FontPath = "Fonts/";
+    }
+}

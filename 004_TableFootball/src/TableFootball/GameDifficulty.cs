@@ -1,0 +1,8 @@
+namespace Telvetro.TableFootball
+{
+    public enum GameDifficulty
+    {
+        Easy,
+        Normal,
+    }
+}
