@@ -136,7 +136,7 @@ namespace Telvetro.Engine.Physics
                         // for each leaf, iterate through its objects and check for collisions
                         // with any object that we are still interested in, and has not yet
                         // been checked
-                        for (int j = 0; j < leaf.Objects.Count - 1; j++)
+                        for (int j = 0; j < leaf.Objects.Count; j++)
                         {
                             RigidBody body2 = leaf.Objects[j];
 
@@ -152,7 +152,7 @@ namespace Telvetro.Engine.Physics
                                         if (body1.BoundSphere.Intersects(body2.BoundSphere))
                                         {
                                             this.HandleCollision(body1, body2);
-                                            body2.HandledCollisions.Add(body1);
+                                            body1.HandledCollisions.Add(body2);
                                             this.manager.Stats.BodyHits++;
                                         }
                                     }

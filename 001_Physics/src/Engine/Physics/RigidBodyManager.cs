@@ -72,10 +72,6 @@ namespace Telvetro.Engine.Physics
         public void SetQuadTree(int maxObjects, BoundingBox box)
         {
             this.QuadTree = new QuadTree<RigidBody>(maxObjects, box);
-            foreach (RigidBody body in this.bodies)
-            {
-                this.quadTree.AddObject(body);
-            }
         }
 
         private void SetQuadTree(QuadTree<RigidBody> value)
