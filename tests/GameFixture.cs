@@ -6,6 +6,9 @@ using Microsoft.Xna.Framework;
 using Telvetro.Engine;
 using Xunit;
 
+// the engine's globals are static: one test at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Telvetro.Tests
 {
     /// <summary>

@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Telvetro.Engine.Graphics2D;
 using Telvetro.Engine.Integration;
@@ -63,6 +65,7 @@ namespace Telvetro.Engine.Components
         public virtual void LoadContent()
         {
             Body.Owner = this;
+            Animation.Owner = Body;
             Body.CollisionStrategy = GetNewCollisionStrategy();
             this.behaviour = GetNewBehaviourStrategy();
         }
@@ -81,6 +84,12 @@ namespace Telvetro.Engine.Components
 
         protected T LoadType<T>(string name) where T : class
         {
+            if (string.IsNullOrEmpty(name)) return null;
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(name);
+                if (type != null) return Activator.CreateInstance(type) as T;
+            }
             return null;
         }
 
