@@ -235,7 +235,8 @@ namespace Telvetro.Engine.GUI
             window.Draw(this.spriteBatch, this.spriteFont, screenBound, Alpha);
 
             foreach (Window subWindow in window.Windows)
-                DrawWindow(subWindow, parentPosition);
+                if (subWindow.IsVisible)
+                    DrawWindow(subWindow, parentPosition);
         }
 
         public override int GetHashCode()
