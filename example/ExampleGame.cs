@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -13,9 +14,7 @@ using Telvetro.TableFootball;
 
 namespace Telvetro.Example
 {
-    /// <summary>
-    /// The host's part: a game that fills the engine's globals and runs its parts each frame.
-    /// </summary>
+    // the host's part: a game that fills the engine's globals and runs its parts each frame
     public class ExampleGame : Game
     {
         private readonly InputState input = new InputState();
@@ -32,7 +31,6 @@ namespace Telvetro.Example
         {
             new GraphicsDeviceManager(this) { PreferredBackBufferWidth = 800, PreferredBackBufferHeight = 600 };
             this.Content.RootDirectory = "Content";
-            this.IsMouseVisible = true;
         }
 
         protected override void Initialize()
@@ -108,20 +106,14 @@ namespace Telvetro.Example
             this.input.Update();
             this.windowManager.HandleInput(this.input, PlayerIndex.One);
 
-            foreach (RigidBodySprite sprite in this.sprites)
-            {
-                sprite.Update();
-            }
+            this.sprites.ForEach(sprite => sprite.Update());
             this.physics.Update();
 
             MatchData match = this.competition.CurrentMatch;
             this.listBox.List.Clear();
             this.listBox.List.Add(this.competition.Name + " match " + (this.competition.CurrentMatchID + 1) + ": " + match.Team1.Name + " v " + match.Team2.Name);
             this.listBox.List.Add(this.physics.Stats.ToString());
-            foreach (RigidBodySprite sprite in this.sprites)
-            {
-                this.listBox.List.Add(sprite.Body.Position.ToString());
-            }
+            this.listBox.List.AddRange(this.sprites.Select(sprite => sprite.Body.Position.ToString()));
 
             this.secondTimer += Telvetro.Engine.Integration.Services.ElapsedTime;
             if (this.secondTimer >= 1)
