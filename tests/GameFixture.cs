@@ -31,6 +31,7 @@ namespace Telvetro.Tests
                     action();
                 }
             });
+            this.thread.IsBackground = true;
             this.thread.Start();
             this.Invoke(() =>
             {
