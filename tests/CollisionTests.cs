@@ -70,6 +70,13 @@ namespace Telvetro.Tests
             Assert.Equal(new Vector3(2.5f, 0, 0), right.Position);
             Assert.Equal(0, manager.Stats.BodyHits);
             Assert.Equal(4, general);
+
+            // recycled from the other body, the left one drops its handler and tag
+            left.Tag = "old";
+            left.Initialize(right);
+            manager.Update();
+            Assert.Equal(5, general);
+            Assert.Null(left.Tag);
         }
 
         /// <summary>
@@ -93,6 +100,7 @@ namespace Telvetro.Tests
             if (tree == 2)
             {
                 manager.QuadTree = new QuadTree<RigidBody>(1, box);
+                Assert.DoesNotContain(null, bodies.Select(b => b.Leaf));
             }
 
             List<string> frames = new List<string>();

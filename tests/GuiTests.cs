@@ -109,7 +109,9 @@ namespace Telvetro.Tests
             {
                 this.manager = new WindowManager();
                 Window root = this.AddWindow(null, "root", 10, 10, 80);
-                this.AddWindow(root, "child", 20, 20, 30);
+                Window child = this.AddWindow(root, "child", 20, 20, 30);
+                Point clicked = Point.Zero;
+                child.OnClickHandler += (sender, args) => clicked = args.MousePosition;
 
                 Assert.True(this.Feed(15, 15));
                 Assert.Equal(new[] { "start root", "hover root" }, this.events);
@@ -119,6 +121,7 @@ namespace Telvetro.Tests
                 Assert.Equal(new[] { "hover child", "down child" }, this.events);
                 this.Feed(40, 40);
                 Assert.Equal(new[] { "hover child", "click child" }, this.events);
+                Assert.Equal(new Point(10, 10), clicked);
                 this.Feed(40, 40, ButtonState.Released, ButtonState.Pressed);
                 this.Feed(40, 40);
                 Assert.Equal(new[] { "hover child", "right child" }, this.events);
@@ -130,12 +133,15 @@ namespace Telvetro.Tests
         }
 
         [Fact]
-        public void DisabledWindowGetsNoClick()
+        public void DisabledWindowGetsNoClickAndHiddenWindowNoInput()
         {
             this.fixture.Invoke(() =>
             {
                 this.manager = new WindowManager();
                 this.AddWindow(null, "off", 10, 10, 80).IsEnabled = false;
+                this.AddWindow(null, "hidden", 100, 100, 20).IsVisible = false;
+
+                Assert.False(this.Feed(110, 110));
 
                 this.Feed(40, 40, ButtonState.Pressed);
                 this.Feed(40, 40);

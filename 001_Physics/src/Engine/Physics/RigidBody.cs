@@ -87,6 +87,8 @@ namespace Telvetro.Engine.Physics
             this.Children = null;
             this.CollisionStrategy = null;
             this.Owner = null;
+            this.Tag = null;
+            this.HandleGeneralCollision = null;
             this.Leaf = null;
             this.HandledCollisions = null;
         }
@@ -110,6 +112,8 @@ namespace Telvetro.Engine.Physics
             this.Children = null;
             this.CollisionStrategy = null;
             this.Owner = null;
+            this.Tag = null;
+            this.HandleGeneralCollision = null;
             this.Leaf = null;
             this.HandledCollisions = null;
         }

@@ -90,7 +90,7 @@ namespace Telvetro.Engine.Physics
                 {
                     foreach (RigidBody body in this.bodies)
                     {
-                        this.quadTree.AddObject(body);
+                        body.Leaf = this.quadTree.AddObject(body);
                     }
                 }
 

@@ -26,6 +26,7 @@ namespace Telvetro.Engine.GUI
         private bool isDragging;
 
         private Window windowHovered = null;
+        private Point windowHoveredPosition;
         private bool leftMouseButtonPressed = false;
 
         public WindowManager()
@@ -83,6 +84,7 @@ namespace Telvetro.Engine.GUI
                 MouseState mouseState = input.CurrentMouseStates[(int) playerIndex];
 
                 Window lastWindowHovered = windowHovered;
+                Point lastWindowHoveredPosition = windowHoveredPosition;
                 windowHovered = null;
 
                 foreach (Window window in Windows )
@@ -92,14 +94,14 @@ namespace Telvetro.Engine.GUI
                 {
                     if (lastWindowHovered != null && lastWindowHovered.OnHoverEndHandler != null)
                     { 
-                        Point mousePosition2 = new Point(mouseState.X - lastWindowHovered.Position.X, mouseState.Y - lastWindowHovered.Position.Y);
+                        Point mousePosition2 = new Point(mouseState.X - lastWindowHoveredPosition.X, mouseState.Y - lastWindowHoveredPosition.Y);
                         lastWindowHovered.OnHoverEndHandler(this, new WindowEventArgs(this, lastWindowHovered, mousePosition2));
                         capturedInput = true;
                     }
 
                     if (windowHovered != null && windowHovered.OnHoverStartHandler != null)
                     {
-                        Point mousePosition2 = new Point(mouseState.X - windowHovered.Position.X, mouseState.Y - windowHovered.Position.Y);
+                        Point mousePosition2 = new Point(mouseState.X - windowHoveredPosition.X, mouseState.Y - windowHoveredPosition.Y);
                         windowHovered.OnHoverStartHandler(this, new WindowEventArgs(this, windowHovered, mousePosition2));
                         capturedInput = true;
                     }
@@ -136,9 +138,10 @@ namespace Telvetro.Engine.GUI
             position.X += window.Position.X;
             position.Y += window.Position.Y;
 
-            if (mouseState.X >= position.X && mouseState.X <= position.X + window.Size.X && mouseState.Y >= position.Y && mouseState.Y <= position.Y + window.Size.Y)
+            if (window.IsVisible && mouseState.X >= position.X && mouseState.X <= position.X + window.Size.X && mouseState.Y >= position.Y && mouseState.Y <= position.Y + window.Size.Y)
             {
                 windowHovered = window;
+                windowHoveredPosition = position;
 
                 foreach (Window w in window.Windows) 
                     CheckForMouseHover(w, input, playerIndex, mouseState, position);
@@ -148,7 +151,7 @@ namespace Telvetro.Engine.GUI
         private bool HandleWindowHovered(InputState input, int playerIndex)
         {
             MouseState mouseState = input.CurrentMouseStates[(int)playerIndex];
-            Point mousePosition = new Point(mouseState.X - windowHovered.Position.X, mouseState.Y - windowHovered.Position.Y);
+            Point mousePosition = new Point(mouseState.X - windowHoveredPosition.X, mouseState.Y - windowHoveredPosition.Y);
             WindowEventArgs args = new WindowEventArgs(this, windowHovered, mousePosition);
 
             if (windowHovered.OnHoverHandler != null)
