@@ -97,7 +97,7 @@ namespace Telvetro.TableFootball
         public MatchData(CompetitionData compData)
         {
             if (compData == null)
-                throw new ArgumentNullException("comp");
+                throw new ArgumentNullException("compData");
 
             Competition = compData;
         }
@@ -111,10 +111,10 @@ namespace Telvetro.TableFootball
         /// <summary>
         /// Assigns the two gamers to the match and gives each a different random team.
         /// </summary>
-        public void RandomizeMatchData(int gameerID1, int gameerID2)
+        public void RandomizeMatchData(int gamerID1, int gamerID2)
         {
-            GamerID1 = gameerID1;
-            GamerID2 = gameerID2;
+            GamerID1 = gamerID1;
+            GamerID2 = gamerID2;
             Competition.Gamers[GamerID1].TeamID = Competition.GetRandomTeamIndex();
             do
             {

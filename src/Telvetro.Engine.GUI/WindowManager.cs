@@ -94,15 +94,15 @@ namespace Telvetro.Engine.GUI
                 {
                     if (lastWindowHovered != null && lastWindowHovered.OnHoverEndHandler != null)
                     { 
-                        Point mousePosition2 = new Point(mouseState.X - lastWindowHoveredPosition.X, mouseState.Y - lastWindowHoveredPosition.Y);
-                        lastWindowHovered.OnHoverEndHandler(this, new WindowEventArgs(this, lastWindowHovered, mousePosition2));
+                        Point mousePosition = new Point(mouseState.X - lastWindowHoveredPosition.X, mouseState.Y - lastWindowHoveredPosition.Y);
+                        lastWindowHovered.OnHoverEndHandler(this, new WindowEventArgs(this, lastWindowHovered, mousePosition));
                         capturedInput = true;
                     }
 
                     if (windowHovered != null && windowHovered.OnHoverStartHandler != null)
                     {
-                        Point mousePosition2 = new Point(mouseState.X - windowHoveredPosition.X, mouseState.Y - windowHoveredPosition.Y);
-                        windowHovered.OnHoverStartHandler(this, new WindowEventArgs(this, windowHovered, mousePosition2));
+                        Point mousePosition = new Point(mouseState.X - windowHoveredPosition.X, mouseState.Y - windowHoveredPosition.Y);
+                        windowHovered.OnHoverStartHandler(this, new WindowEventArgs(this, windowHovered, mousePosition));
                         capturedInput = true;
                     }
                 }

@@ -69,11 +69,11 @@ namespace Telvetro.Engine.Components
                 new Vector3(mouseState.X, mouseState.Y, 0);
             Vector3 mouseScreenPosFar =
                 new Vector3(mouseState.X, mouseState.Y, 1);
-            var winphone = CoreGlobals.GraphicsDevice;
+            var graphicsDevice = CoreGlobals.GraphicsDevice;
 
-            Vector3 p0 = winphone.Viewport.Unproject(mouseScreenPosNear,
+            Vector3 p0 = graphicsDevice.Viewport.Unproject(mouseScreenPosNear,
                 projectionMatrix, viewMatrix, Matrix.Identity);
-            Vector3 p1 = winphone.Viewport.Unproject(mouseScreenPosFar,
+            Vector3 p1 = graphicsDevice.Viewport.Unproject(mouseScreenPosFar,
                 projectionMatrix, viewMatrix, Matrix.Identity);
 
             Vector3 direction = p1 - p0;
@@ -102,20 +102,20 @@ namespace Telvetro.Engine.Components
             lastPosition = position;
             GamePadState gamePadState = GamePad.GetState(PlayerIndex.One);
 
-            Vector2 direciton = gamePadState.ThumbSticks.Left;
-            direciton.Y *= -1;
+            Vector2 direction = gamePadState.ThumbSticks.Left;
+            direction.Y *= -1;
             if (gamePadState.DPad.Up == ButtonState.Pressed) 
-                direciton.Y = -1;
+                direction.Y = -1;
             if (gamePadState.DPad.Down == ButtonState.Pressed) 
-                direciton.Y = 1;
+                direction.Y = 1;
             if (gamePadState.DPad.Left == ButtonState.Pressed) 
-                direciton.X = -1;
+                direction.X = -1;
             if (gamePadState.DPad.Right == ButtonState.Pressed) 
-                direciton.X = 1;
-            if (direciton != Vector2.Zero)
-                direciton.Normalize();
+                direction.X = 1;
+            if (direction != Vector2.Zero)
+                direction.Normalize();
 
-            position += direciton * CursorSpeed * Services.ElapsedTime;
+            position += direction * CursorSpeed * Services.ElapsedTime;
 
             Viewport viewport = GraphicsDevice.Viewport;
             position.X = MathHelper.Clamp(position.X,

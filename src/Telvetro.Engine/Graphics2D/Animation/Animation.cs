@@ -51,11 +51,11 @@ namespace Telvetro.Engine.Graphics2D
         }
         public virtual void LoadContent()
         {
-            Sprite[] sibl = this.Sprites.ToArray();
+            Sprite[] siblings = this.Sprites.ToArray();
             foreach (Sprite sprite in this.Sprites)
             {
                 sprite.LoadContent();
-                sprite.InitializeChildrenFromIndexes(sibl);
+                sprite.InitializeChildrenFromIndexes(siblings);
             }
         }
         public virtual void UnloadContent() { }

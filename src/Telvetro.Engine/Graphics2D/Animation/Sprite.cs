@@ -32,7 +32,7 @@ namespace Telvetro.Engine.Graphics2D
 
         [ContentSerializerIgnore]
         public ISpriteOwner Owner;
-        bool is_recyclable;
+        bool isRecyclable;
 
         [ContentSerializerIgnore]
         public float Rotation { get { return this.Owner != null ? this.Owner.Rotation : 0; } }
@@ -96,7 +96,7 @@ namespace Telvetro.Engine.Graphics2D
             }
         }
 
-        public bool IsRecyclable { get => is_recyclable; set => is_recyclable = value; }
+        public bool IsRecyclable { get => isRecyclable; set => isRecyclable = value; }
 
         public int Width
         {
