@@ -37,8 +37,7 @@ namespace Telvetro.Engine.GUI
 
         public void LoadContent()
         {
-            GraphicsDevice g = CoreGlobals.GraphicsDevice;
-            this.spriteBatch = new SpriteBatch(g);
+            this.spriteBatch = new SpriteBatch(CoreGlobals.GraphicsDevice);
             this.spriteFont = CoreGlobals.Content.Load<SpriteFont>(Services.Services.FontPath + @"GuiFont");
             this.blankTexture = CoreGlobals.BlankTexture;
         }
@@ -81,7 +80,7 @@ namespace Telvetro.Engine.GUI
             bool capturedInput = false;
             if(!isDragging)
             { 
-                MouseState mouseState = input.CurrentMouseStates[(int) playerIndex];
+                MouseState mouseState = input.CurrentMouseStates[playerIndex];
 
                 Window lastWindowHovered = windowHovered;
                 Point lastWindowHoveredPosition = windowHoveredPosition;
@@ -122,11 +121,11 @@ namespace Telvetro.Engine.GUI
 
         private void DragWindow(InputState input, int playerIndex)
         {
-            int dmx = input.CurrentMouseStates[(int)playerIndex].X - input.LastMouseStates[(int)playerIndex].X;
-            int dmy = input.CurrentMouseStates[(int)playerIndex].Y - input.LastMouseStates[(int)playerIndex].Y;
+            int dmx = input.CurrentMouseStates[playerIndex].X - input.LastMouseStates[playerIndex].X;
+            int dmy = input.CurrentMouseStates[playerIndex].Y - input.LastMouseStates[playerIndex].Y;
             windowHovered.Position = new Point(windowHovered.Position.X + dmx, windowHovered.Position.Y + dmy);
 
-            if (input.CurrentMouseStates[(int)playerIndex].LeftButton == ButtonState.Released)
+            if (input.CurrentMouseStates[playerIndex].LeftButton == ButtonState.Released)
             { 
                 isDragging = false;
             }
@@ -150,7 +149,7 @@ namespace Telvetro.Engine.GUI
 
         private bool HandleWindowHovered(InputState input, int playerIndex)
         {
-            MouseState mouseState = input.CurrentMouseStates[(int)playerIndex];
+            MouseState mouseState = input.CurrentMouseStates[playerIndex];
             Point mousePosition = new Point(mouseState.X - windowHoveredPosition.X, mouseState.Y - windowHoveredPosition.Y);
             WindowEventArgs args = new WindowEventArgs(this, windowHovered, mousePosition);
 
@@ -160,10 +159,10 @@ namespace Telvetro.Engine.GUI
             }
 
             leftMouseButtonPressed =
-                input.CurrentMouseStates[(int)playerIndex].LeftButton == ButtonState.Pressed;
+                input.CurrentMouseStates[playerIndex].LeftButton == ButtonState.Pressed;
 
             bool lastLeftMouseButtonPressed = 
-                input.LastMouseStates[(int)playerIndex].LeftButton == ButtonState.Pressed;
+                input.LastMouseStates[playerIndex].LeftButton == ButtonState.Pressed;
 
             if (leftMouseButtonPressed == false && lastLeftMouseButtonPressed == true)
             {
@@ -186,10 +185,10 @@ namespace Telvetro.Engine.GUI
             }
 
             bool rightMouseButtonPressed =
-                input.CurrentMouseStates[(int)playerIndex].RightButton == ButtonState.Pressed;
+                input.CurrentMouseStates[playerIndex].RightButton == ButtonState.Pressed;
 
             bool lastRightMouseButtonPressed =
-                input.LastMouseStates[(int)playerIndex].RightButton == ButtonState.Pressed;
+                input.LastMouseStates[playerIndex].RightButton == ButtonState.Pressed;
 
             if (rightMouseButtonPressed == false && lastRightMouseButtonPressed == true)
             {

@@ -14,7 +14,7 @@ namespace Telvetro.Engine.Components
         protected override void InitializeCore()
         {
             base.InitializeCore();
-            this.minPos = new Vector3(-10000, 0.01f, -10000);
+            this.minPos = new Vector3(-maxRange, 0.01f, -maxRange);
             this.maxPos = new Vector3(maxRange, 350, maxRange);
             this.Position = new Vector3(0, .13f, 0);
             this.Velocity = new Vector3(4);

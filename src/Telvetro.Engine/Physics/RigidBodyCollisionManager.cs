@@ -142,7 +142,7 @@ namespace Telvetro.Engine.Physics
 
                             // Note: we are using Reference compare here
                             // so a body is never tested against itself
-                            if ((object)body1 != (object)body2 && body2.IsEnabled && body2.BoundSphere.Radius > 0)
+                            if (body1 != body2 && body2.IsEnabled && body2.BoundSphere.Radius > 0)
                             {
                                 if (body1.CollisionStrategy != null || body2.CollisionStrategy != null)
                                 {

@@ -91,7 +91,7 @@ namespace Telvetro.Engine.Graphics2D
                 this.Children = new List<Sprite>(this.ChildIndexes.Count);
                 foreach (int childIdx in this.ChildIndexes)
                 {
-                    this.Children.Add((Sprite)siblings.GetValue(childIdx));
+                    this.Children.Add(siblings[childIdx]);
                 }
             }
         }
